@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Physics-driven mover. Update reads input and picks a state and target speed, FixedUpdate applies
-/// force along orientation's forward, and SpeedControl caps horizontal speed.
+/// force along the input relative to orientation, and SpeedControl caps horizontal speed.
 /// </summary>
 public class PlayerMovement : MonoBehaviour
 {
@@ -92,8 +92,8 @@ public class PlayerMovement : MonoBehaviour
 
         if(input.magnitude > 0.1f)
         {
-            // Force always follows orientation.forward. Input only decides whether to push at all.
-            moveDir = orientation.forward;
+            // Vertical input pushes along orientation's forward, horizontal along its right.
+            moveDir = orientation.forward * verticalInput + orientation.right * horizontalInput;
 
             if (IsGrounded)
             {

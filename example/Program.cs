@@ -1,0 +1,109 @@
+// The start: does the engine's part. It runs the frame loop and reads typed commands on standard
+// input, printing one line of what the screen shows after each. `hit` and `effect` stand in for the
+// game's enemies, which are not among these files.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Game
+{
+    public const float FrameTime = 0.02f;
+    public static bool Quit;
+
+    static Game() => Application.quitting += () => Quit = true;
+
+    public static void Main()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Start(0);
+        Console.WriteLine(Screen());
+        for (string line; !Quit && (line = Console.ReadLine()) != null;) Console.WriteLine(Run(line));
+    }
+
+    public static void Start(int scene)
+    {
+        (Quit, Time.timeScale, Engine.sceneBuilder) = (false, 1f, Scenes.Build);
+        Engine.LoadScene(scene);
+    }
+
+    // "N input…" holds the inputs for N frames; "click NAME", "hit N" and "effect" act, then run a frame.
+    public static string Run(string line)
+    {
+        var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var player = PlayerManager.Instance == null ? null : PlayerManager.Instance.CurrentPlayer;
+        switch (words.FirstOrDefault())
+        {
+            case "click":
+                if (!Scenes.Buttons.TryGetValue(words[1], out var b) || !b.button.activeInHierarchy) return $"no button {words[1]} on the screen";
+                b.click();
+                break;
+            case "hit":
+                player.GetComponent<Damagable>().TakeDamage(int.Parse(words[1]));
+                break;
+            case "effect":
+                player.GetComponent<StatusEffectManager>().AddStatusEffect(Scenes.Effect);
+                break;
+            case string count when int.TryParse(count, out int frames):
+                Frames(frames, words.Skip(1));
+                return Screen();
+            default:
+                return "commands: N [Axis=value] [Button] [mouse=x,y] | click NAME | hit N | effect";
+        }
+        Frames(1, Array.Empty<string>());
+        return Screen();
+    }
+
+    private static void Frames(int count, IEnumerable<string> inputs)
+    {
+        Input.axes.Clear();
+        Input.held.Clear();
+        foreach (var input in inputs.Select(i => i.Split('=')))
+        {
+            if (input[0] == "mouse")
+            {
+                var xy = input[1].Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                Input.mousePosition = new Vector3(xy[0], xy[1], 0);
+            }
+            else if (input.Length == 2) Input.axes[input[0]] = float.Parse(input[1], CultureInfo.InvariantCulture);
+            else Input.held.Add(input[0]);
+        }
+        Input.down.UnionWith(Input.held);
+        int loads = Scenes.Loads;
+        for (int i = 0; i < count && !Quit; i++)
+        {
+            Engine.Frame(FrameTime);
+            Input.down.Clear();
+        }
+        // A new scene is shown after its first frame.
+        if (Scenes.Loads != loads) Engine.Frame(FrameTime);
+        Input.axes.Clear();
+        Input.held.Clear();
+    }
+
+    public static string Screen()
+    {
+        if (Quit) return "the game has quit";
+        var screen = $"scene {Scenes.Current} | time {Time.timeScale}";
+        if (Scenes.Current == 0) return screen + " | main menu: LoadGame, Quit";
+        if (Scenes.Current != 1) return screen + " | the ending";
+
+        var player = PlayerManager.Instance.CurrentPlayer;
+        var animator = player.GetComponentInChildren<Animator>();
+        var ability = Scenes.CooldownOverlay.activeSelf ? $"cooldown {Scenes.CooldownText.text} fill {Scenes.CooldownFill.fillAmount:F2}" : "ready";
+        if (Scenes.UseText.activeSelf) ability += " use";
+        int enemies = Object.FindObjectsByType<Damagable>(FindObjectsSortMode.None).Count(d => d.gameObject.layer == Scenes.Enemy);
+        return screen + $" | pause {Shown(Scenes.PausePanel)} | death {Shown(Scenes.DeathPanel)}"
+            + $" | {player.name} {player.transform.position} {player.GetComponent<PlayerMovement>().MyState} hp {player.GetComponent<Damagable>().Health}"
+            + $" | anim {Join(new[] { "grounded", "walking", "dashing" }.Where(animator.GetBool))}"
+            + $" | fx {Join(player.GetComponentsInChildren<ParticleSystem>().Where(p => p.isPlaying).Select(p => p.gameObject.name))}"
+            + $" | hud {Scenes.Icon.sprite?.name} ability {Scenes.AbilityIcon.sprite?.name} {ability} souls {Scenes.SoulsText.text} status {Scenes.StatusList.childCount}"
+            + $" | enemies {enemies} | room {Scenes.EnteredRoom} | portal {(Object.FindAnyObjectByType<PortalTrigger>() == null ? "closed" : "open")}"
+            + $" | followers {Object.FindAnyObjectByType<SquadManager>().Followers.Count} | obstacle {Scenes.ObstacleMaterial.GetColor("_Base_Color").a:F2}";
+    }
+
+    private static string Shown(GameObject panel) => panel.activeSelf ? "on" : "off";
+    private static string Join(IEnumerable<string> names) => names.Any() ? string.Join(",", names) : "-";
+}

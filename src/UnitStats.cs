@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Movement speeds of a unit, set in the scene.
+/// </summary>
+public class UnitStats : MonoBehaviour
+{
+    [Header("Speeds")]
+    [SerializeField] private float speed = 7f;
+    [SerializeField] private float dashSpeed = 20f;
+    [SerializeField] private float attackDashSpeed = 10f;
+
+    public float Speed => speed;
+    public float DashSpeed => dashSpeed;
+    public float AttackDashSpeed => attackDashSpeed;
+}
