@@ -5,19 +5,25 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scenes;
 
 public static class Game
 {
     public const float FrameTime = 0.02f;
     public static bool Quit;
 
-    static Game() => Application.quitting += () => Quit = true;
+    static Game()
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Application.quitting += () => Quit = true;
+    }
 
     public static void Main()
     {
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Start(0);
         Console.WriteLine(Screen());
         for (string line; !Quit && (line = Console.ReadLine()) != null;) Console.WriteLine(Run(line));
@@ -25,32 +31,33 @@ public static class Game
 
     public static void Start(int scene)
     {
-        (Quit, Time.timeScale, Engine.sceneBuilder) = (false, 1f, Scenes.Build);
+        (Quit, Time.timeScale, Engine.sceneBuilder) = (false, 1f, Build);
         Engine.LoadScene(scene);
+        Engine.Frame(FrameTime);
     }
 
     // "N input…" holds the inputs for N frames; "click NAME", "hit N" and "effect" act, then run a frame.
     public static string Run(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var player = PlayerManager.Instance == null ? null : PlayerManager.Instance.CurrentPlayer;
+        var player = PlayerManager.Instance?.CurrentPlayer;
         switch (words.FirstOrDefault())
         {
             case "click":
-                if (!Scenes.Buttons.TryGetValue(words[1], out var b) || !b.button.activeInHierarchy) return $"no button {words[1]} on the screen";
+                if (!Buttons.TryGetValue(words[1], out var b) || !b.button.activeInHierarchy) return $"no button {words[1]} on the screen";
                 b.click();
                 break;
             case "hit":
                 player.GetComponent<Damagable>().TakeDamage(int.Parse(words[1]));
                 break;
             case "effect":
-                player.GetComponent<StatusEffectManager>().AddStatusEffect(Scenes.Effect);
+                player.GetComponent<StatusEffectManager>().AddStatusEffect(Effect);
                 break;
             case string count when int.TryParse(count, out int frames):
                 Frames(frames, words.Skip(1));
                 return Screen();
             default:
-                return "commands: N [Axis=value] [Button] [mouse=x,y] | click NAME | hit N | effect";
+                return "commands: N [input…] | click NAME | hit N | effect";
         }
         Frames(1, Array.Empty<string>());
         return Screen();
@@ -58,27 +65,25 @@ public static class Game
 
     private static void Frames(int count, IEnumerable<string> inputs)
     {
-        Input.axes.Clear();
-        Input.held.Clear();
         foreach (var input in inputs.Select(i => i.Split('=')))
         {
             if (input[0] == "mouse")
             {
-                var xy = input[1].Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                var xy = input[1].Split(',').Select(float.Parse).ToArray();
                 Input.mousePosition = new Vector3(xy[0], xy[1], 0);
             }
-            else if (input.Length == 2) Input.axes[input[0]] = float.Parse(input[1], CultureInfo.InvariantCulture);
+            else if (input.Length == 2) Input.axes[input[0]] = float.Parse(input[1]);
             else Input.held.Add(input[0]);
         }
         Input.down.UnionWith(Input.held);
-        int loads = Scenes.Loads;
+        int loads = Loads;
         for (int i = 0; i < count && !Quit; i++)
         {
             Engine.Frame(FrameTime);
             Input.down.Clear();
         }
         // A new scene is shown after its first frame.
-        if (Scenes.Loads != loads) Engine.Frame(FrameTime);
+        if (Loads != loads) Engine.Frame(FrameTime);
         Input.axes.Clear();
         Input.held.Clear();
     }
@@ -86,22 +91,26 @@ public static class Game
     public static string Screen()
     {
         if (Quit) return "the game has quit";
-        var screen = $"scene {Scenes.Current} | time {Time.timeScale}";
-        if (Scenes.Current == 0) return screen + " | main menu: LoadGame, Quit";
-        if (Scenes.Current != 1) return screen + " | the ending";
+        var screen = $"scene {Current} | time {Time.timeScale}";
+        if (Current == 0) return screen + " | main menu: LoadGame, Quit";
+        if (Current != 1) return screen + " | the ending";
 
         var player = PlayerManager.Instance.CurrentPlayer;
         var animator = player.GetComponentInChildren<Animator>();
-        var ability = Scenes.CooldownOverlay.activeSelf ? $"cooldown {Scenes.CooldownText.text} fill {Scenes.CooldownFill.fillAmount:F2}" : "ready";
-        if (Scenes.UseText.activeSelf) ability += " use";
-        int enemies = Object.FindObjectsByType<Damagable>(FindObjectsSortMode.None).Count(d => d.gameObject.layer == Scenes.Enemy);
-        return screen + $" | pause {Shown(Scenes.PausePanel)} | death {Shown(Scenes.DeathPanel)}"
+        var hud = Hud.GetComponentsInChildren<Behaviour>().Select(b => b switch
+        {
+            Image image => $" {b.gameObject.name}={image.sprite?.name ?? $"{image.fillAmount:F2}"}",
+            TMP_Text text => $" {b.gameObject.name}={text.text}",
+            _ => "",
+        });
+        int enemies = Object.FindObjectsByType<Damagable>(FindObjectsSortMode.None).Count(d => d.gameObject.layer == Enemy);
+        return screen + $" | pause {Shown(PausePanel)} | death {Shown(DeathPanel)}"
             + $" | {player.name} {player.transform.position} {player.GetComponent<PlayerMovement>().MyState} hp {player.GetComponent<Damagable>().Health}"
             + $" | anim {Join(new[] { "grounded", "walking", "dashing" }.Where(animator.GetBool))}"
             + $" | fx {Join(player.GetComponentsInChildren<ParticleSystem>().Where(p => p.isPlaying).Select(p => p.gameObject.name))}"
-            + $" | hud {Scenes.Icon.sprite?.name} ability {Scenes.AbilityIcon.sprite?.name} {ability} souls {Scenes.SoulsText.text} status {Scenes.StatusList.childCount}"
-            + $" | enemies {enemies} | room {Scenes.EnteredRoom} | portal {(Object.FindAnyObjectByType<PortalTrigger>() == null ? "closed" : "open")}"
-            + $" | followers {Object.FindAnyObjectByType<SquadManager>().Followers.Count} | obstacle {Scenes.ObstacleMaterial.GetColor("_Base_Color").a:F2}";
+            + $" | hud{string.Concat(hud)}"
+            + $" | enemies {enemies} | room {EnteredRoom} | portal {(Object.FindAnyObjectByType<PortalTrigger>() == null ? "closed" : "open")}"
+            + $" | followers {Object.FindAnyObjectByType<SquadManager>().Followers.Count} | obstacle {ObstacleMaterial.GetColor("_Base_Color").a:F2}";
     }
 
     private static string Shown(GameObject panel) => panel.activeSelf ? "on" : "off";

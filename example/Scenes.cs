@@ -2,7 +2,6 @@
 // editor's scenes would set them: 0 the main menu, 1 the game, 2 the ending.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
@@ -18,10 +17,7 @@ public static class Scenes
     public static int Current, Loads;
     public static string EnteredRoom;
     public static readonly Dictionary<string, (GameObject button, Action click)> Buttons = new();
-    public static GameObject PausePanel, DeathPanel, CooldownOverlay, UseText;
-    public static Transform StatusList;
-    public static Image Icon, AbilityIcon, CooldownFill;
-    public static TMP_Text CooldownText, SoulsText;
+    public static GameObject PausePanel, DeathPanel, Hud;
     public static Material ObstacleMaterial;
     public static StatusEffect Effect;
 
@@ -39,12 +35,12 @@ public static class Scenes
         else Make("Ending");
     }
 
-    // Sets a serialized field, private ones and those of base classes too.
+    // Sets a serialized field, also a base class's private one.
     public static T Set<T>(this T target, string field, object value)
     {
         for (var type = target.GetType(); ; type = type.BaseType)
         {
-            var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            var info = type.GetField(field, Engine.Members);
             if (info == null) continue;
             info.SetValue(target, value);
             return target;
@@ -53,14 +49,14 @@ public static class Scenes
 
     private static void BuildGame()
     {
-        // PlayerManager wakes first, so that the others can subscribe to it.
+        // First, so that the others can subscribe to it.
         var playerManager = Make("PlayerManager").AddComponent<PlayerManager>();
         var souls = Make("Souls").AddComponent<SoulsCounter>();
         Make("Squad").AddComponent<SquadManager>();
         var prefabs = Make("Prefabs");
         prefabs.SetActive(false);
-        var dash = ScriptableObject.CreateInstance<DashAbility>().Set("abilitySprite", new Sprite { name = "dash" });
-        Effect = ScriptableObject.CreateInstance<StatusEffect>().Set("icon", new Sprite { name = "poison" }).Set("duration", 2f);
+        var dash = new DashAbility().Set("abilitySprite", new Sprite { name = "dash" });
+        Effect = new StatusEffect().Set("icon", new Sprite { name = "poison" }).Set("duration", 2f);
 
         var canvas = Make("Canvas");
         DeathPanel = Make("DeathScreen", canvas);
@@ -79,26 +75,23 @@ public static class Scenes
         playerManager.Set("currentPlayer", player);
         Button("SwitchToPlayer", canvas, () => playerManager.SwitchToPlayer(second));
 
-        var hud = Make("HUD", canvas);
-        Icon = Make("Icon", hud).AddComponent<Image>();
-        AbilityIcon = Make("Ability", hud).AddComponent<Image>();
-        CooldownOverlay = Make("Cooldown", hud);
-        CooldownFill = CooldownOverlay.AddComponent<Image>();
-        CooldownText = Make("CooldownText", CooldownOverlay).AddComponent<TMP_Text>();
-        UseText = Make("UseText", hud);
-        StatusList = new GameObject("StatusEffects", typeof(RectTransform)).transform;
-        StatusList.SetParent(hud.transform, false);
+        Hud = Make("HUD", canvas);
+        var icon = Make("Icon", Hud).AddComponent<Image>();
+        var ability = Make("Ability", Hud);
+        var cooldown = Make("Cooldown", ability);
+        var use = Make("Use", Hud).AddComponent<TMP_Text>();
+        use.text = "ready";
+        var statusList = new GameObject("StatusEffects", typeof(RectTransform)).transform;
+        statusList.SetParent(Hud.transform, false);
         var statusIcon = Make("StatusIcon", prefabs);
         statusIcon.AddComponent<StatusEffectsUI>().Set("iconImage", statusIcon.AddComponent<Image>());
-        SoulsText = Make("SoulsText", hud).AddComponent<TMP_Text>();
-        hud.AddComponent<PlayerUI>().Set("playerSpriteRenderer", player.GetComponentInChildren<SpriteRenderer>())
-            .Set("currentChoosenCapybaraIcon", Icon).Set("abilityOnCooldown", CooldownOverlay)
-            .Set("playerAbilityHolder", player.GetComponent<PlayerAbilityUsing>()).Set("cooldownImage", CooldownFill)
-            .Set("cooldownText", CooldownText).Set("abilityButtonUseText", UseText.AddComponent<TMP_Text>())
-            .Set("abilityImage", AbilityIcon).Set("statusEffectsParent", StatusList).Set("statusEffectPrefab", statusIcon)
-            .Set("soulsCounter", souls).Set("soulsAmountText", SoulsText);
+        Hud.AddComponent<PlayerUI>().Set("currentChoosenCapybaraIcon", icon)
+            .Set("abilityImage", ability.AddComponent<Image>()).Set("abilityOnCooldown", cooldown)
+            .Set("cooldownImage", cooldown.AddComponent<Image>()).Set("cooldownText", Make("Seconds", cooldown).AddComponent<TMP_Text>())
+            .Set("abilityButtonUseText", use).Set("statusEffectsParent", statusList).Set("statusEffectPrefab", statusIcon)
+            .Set("soulsCounter", souls).Set("soulsAmountText", Make("Souls", Hud).AddComponent<TMP_Text>());
 
-        // The camera rides on RoomTransition's object, which moves to each room's spawn point.
+        // The camera rides on RoomTransition's object, which moves to each room.
         var rig = Make("RoomTransition");
         var camera = Make("Main Camera", rig, new Vector3(0, 10, -10));
         camera.tag = "MainCamera";
@@ -120,7 +113,7 @@ public static class Scenes
         ObstacleMaterial = new Material();
         obstacle.AddComponent<Renderer>().materials = new[] { ObstacleMaterial };
 
-        // The captive is no child of the room: once freed it follows the player out of it.
+        // No child of the room: once freed it follows the player out.
         var captive = Make("Captive", null, new Vector3(-5, 1, 4));
         var agent = captive.AddComponent<NavMeshAgent>();
         (agent.speed, agent.stoppingDistance) = (6f, 2f);
@@ -150,7 +143,7 @@ public static class Scenes
         body.AddComponent<UnitPush>();
         var damagable = body.AddComponent<PlayerDamagable>().Set("deathScreen", DeathPanel);
         body.AddComponent<StatusEffectManager>();
-        // Ahead of PlayerMovement, so that a dash sets its speed before the impulse lands.
+        // Before PlayerMovement, which then sets the dash speed before the impulse lands.
         var abilityUsing = body.AddComponent<PlayerAbilityUsing>();
         abilityUsing.myAbility = ability;
         var movement = body.AddComponent<PlayerMovement>().Set("orientation", Make("Orientation", body).transform)

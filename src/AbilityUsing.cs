@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Holds a unit's ability and its cooldown. Subclasses decide in ConditionToUseAbility when to use it.
-/// </summary>
 public class AbilityUsing : MonoBehaviour
 {
     public Ability myAbility;

@@ -1,9 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Dashes the user toward the target's horizontal direction with one impulse.
-/// </summary>
 public class DashAbility : Ability
 {
     [Header("Dash")]

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.AI;
 
-/// <summary>
-/// A freed capybara. While enabled it follows the current player.
-/// </summary>
 public class FollowerCapybara : MonoBehaviour
 {
     private NavMeshAgent _agent;

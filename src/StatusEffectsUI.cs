@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// A status effect's icon on the HUD, removed when the effect ends.
-/// </summary>
 public class StatusEffectsUI : MonoBehaviour
 {
     [Header("Refs")]

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Plays the unit's status particles while its StatusEffectManager holds any effect.
-/// </summary>
 public class UnitEffects : MonoBehaviour
 {
     [Header("StatusEffects")]

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Movement speeds of a unit, set in the scene.
-/// </summary>
 public class UnitStats : MonoBehaviour
 {
     [Header("Speeds")]

@@ -138,31 +138,16 @@ public class RectTransform : Transform { }
 
 public class Behaviour : Component
 {
-    private bool _enabled = true;
+    public bool enabled = true;
     internal bool awoken, started;
-    private static readonly Dictionary<(Type, string), MethodInfo> Messages = new();
-
-    public bool enabled
-    {
-        get => _enabled;
-        set
-        {
-            if (_enabled == value) return;
-            _enabled = value;
-            if (awoken && gameObject.activeInHierarchy) Send(value ? "OnEnable" : "OnDisable");
-        }
-    }
 
     // Messages are found by name on the most derived type first, private ones too; an exception
     // is logged and the frame goes on.
     internal void Send(string message, object arg = null)
     {
-        if (!Messages.TryGetValue((GetType(), message), out var method))
-        {
-            for (var t = GetType(); method == null && t != typeof(Behaviour); t = t.BaseType)
-                method = t.GetMethod(message, Engine.Members);
-            Messages[(GetType(), message)] = method;
-        }
+        MethodInfo method = null;
+        for (var t = GetType(); method == null && t != typeof(Behaviour); t = t.BaseType)
+            method = t.GetMethod(message, Engine.Members);
         try { method?.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { arg }); }
         catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
     }
@@ -205,30 +190,22 @@ public sealed class Coroutine
 
     internal void Step(MonoBehaviour owner)
     {
-        try
-        {
-            if (!body.MoveNext()) { owner.routines.Remove(this); return; }
-        }
-        catch (Exception e) { owner.routines.Remove(this); Debug.LogException(e); return; }
-        frame = Time.frameCount;
-        wakeAt = body.Current is WaitForSeconds w ? Time.time + w.seconds : 0f;
+        bool more = false;
+        try { more = body.MoveNext(); }
+        catch (Exception e) { Debug.LogException(e); }
+        if (!more) owner.routines.Remove(this);
+        (frame, wakeAt) = (Time.frameCount, more && body.Current is WaitForSeconds w ? Time.time + w.seconds : 0f);
     }
 }
 
-public class WaitForSeconds
+public class WaitForSeconds(float seconds)
 {
-    internal readonly float seconds;
-    public WaitForSeconds(float seconds) => this.seconds = seconds;
+    internal readonly float seconds = seconds;
 }
 
-public class ScriptableObject : Object
-{
-    public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
-}
+public class ScriptableObject : Object { }
 
-/// <summary>
-/// The host's handle on the engine: it builds scenes through sceneBuilder and runs frames.
-/// </summary>
+// The host's handle on the engine: it builds scenes through sceneBuilder and runs frames.
 public static class Engine
 {
     internal static readonly List<GameObject> objects = new();
@@ -236,7 +213,7 @@ public static class Engine
     internal static int pendingScene = -1;
     private static bool _loading;
     private static float _fixedTime;
-    internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    public const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     public static Action<int> sceneBuilder;
 
     // Unloads every object, has the host build scene n, then wakes what it built.
@@ -246,8 +223,8 @@ public static class Engine
         destroyQueue.Clear();
         pendingScene = -1;
         _loading = true;
-        try { sceneBuilder(n); }
-        finally { _loading = false; }
+        sceneBuilder(n);
+        _loading = false;
         foreach (var go in objects.Where(g => g.activeInHierarchy).ToArray())
             foreach (var c in go.components.ToArray()) Wake(c);
     }
@@ -376,16 +353,14 @@ public static class Time
 public static class Debug
 {
     public static void Log(object message) => Console.Error.WriteLine(message);
-    public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-    public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-    public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
+    public static void LogWarning(object message) => Console.Error.WriteLine(message);
+    public static void LogError(object message) => Console.Error.WriteLine(message);
+    public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
 }
 
 public enum KeyCode { None, Escape }
 
-/// <summary>
-/// The host sets what is held each frame; down holds what was pressed in this frame.
-/// </summary>
+// The host sets what is held each frame; down holds what was pressed in this frame.
 public static class Input
 {
     public static Vector3 mousePosition;
@@ -404,17 +379,8 @@ public static class Application
     public static void Quit() => quitting?.Invoke();
 }
 
-[AttributeUsage(AttributeTargets.Field)]
 public class SerializeField : Attribute { }
 
-[AttributeUsage(AttributeTargets.Field)]
-public class HeaderAttribute : Attribute
-{
-    public HeaderAttribute(string header) { }
-}
+public class HeaderAttribute(string header) : Attribute { }
 
-[AttributeUsage(AttributeTargets.Field)]
-public class RangeAttribute : Attribute
-{
-    public RangeAttribute(float min, float max) { }
-}
+public class RangeAttribute(float min, float max) : Attribute { }

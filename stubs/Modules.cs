@@ -1,12 +1,11 @@
-// Stand-in for the Unity engine: scene loading, UI, text, events and navigation, keeping what the
-// code sets for the host to print. Only the members that the game and its start call.
+// Stand-in for the Unity engine: scene loading, UI, text, events and navigation. Only the members
+// that the game and its start call.
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        // The engine loads at the end of the frame.
         public static void LoadScene(int sceneBuildIndex) => Engine.pendingScene = sceneBuildIndex;
     }
 }
@@ -50,12 +49,12 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f, stoppingDistance;
-        public Vector3 destination { get; private set; }
+        private Vector3 _destination;
         private bool _hasPath;
 
         public bool SetDestination(Vector3 target)
         {
-            (destination, _hasPath) = (target, true);
+            (_destination, _hasPath) = (target, true);
             return true;
         }
 
@@ -67,8 +66,8 @@ namespace UnityEngine.AI
 
         private void Update()
         {
-            var way = destination - transform.position;
-            float step = Mathf.Min(speed * Time.deltaTime, way.magnitude - stoppingDistance);
+            var way = _destination - transform.position;
+            float step = System.MathF.Min(speed * Time.deltaTime, way.magnitude - stoppingDistance);
             if (_hasPath && step > 0f) transform.position += way.normalized * step;
         }
     }
