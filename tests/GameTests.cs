@@ -41,6 +41,7 @@ public class GameTests
         NextRoom();
         var guard = Enemy;
         guard.TakeDamage(20);
+        guard.TakeDamage(20);
         Assert.Contains("Souls=5 | enemies 0 | room Fight | portal open", Play("1"));
         Assert.False(guard.gameObject.activeSelf);
     }
@@ -84,7 +85,7 @@ public class GameTests
     {
         Assert.Contains("enemies 1 | room Start | portal closed | followers 0", Play("150"));
         Assert.Contains(Enemy.transform.position, new[] { new Vector3(6, 1, 6), new Vector3(-6, 1, -6) });
-        Assert.Contains("enemies 1 | room Start | portal open | followers 1", Play("40 Horizontal=-1 Vertical=1", "150"));
+        Assert.Contains("enemies 1 | room Start | portal open | followers 1", Play("40 Horizontal=-1 Vertical=1", "40 Horizontal=1", "150"));
         Assert.True(Distance(Find<FollowerCapybara>(), Player.transform.position) < 2.1f);
     }
 
