@@ -40,17 +40,17 @@ public static class Game
     public static string Run(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var player = PlayerManager.Instance?.CurrentPlayer;
+        var player = Current == 1 ? PlayerManager.Instance.CurrentPlayer : null;
         switch (words.FirstOrDefault())
         {
-            case "click":
+            case "click" when words.Length == 2:
                 if (!Buttons.TryGetValue(words[1], out var b) || !b.button.activeInHierarchy) return $"no button {words[1]} on the screen";
                 b.click();
                 break;
-            case "hit":
-                player.GetComponent<Damagable>().TakeDamage(int.Parse(words[1]));
+            case "hit" when player != null && int.TryParse(words.Last(), out int damage):
+                player.GetComponent<Damagable>().TakeDamage(damage);
                 break;
-            case "effect":
+            case "effect" when player != null:
                 player.GetComponent<StatusEffectManager>().AddStatusEffect(Effect);
                 break;
             case string count when int.TryParse(count, out int frames):

@@ -125,11 +125,7 @@ public static class Scenes
 
         var enemy = Unit(Make("Enemy", prefabs, Vector3.zero, Enemy), 20, 5).gameObject;
         Make("EnemySpawner", start).AddComponent<EnemySpawner>().Set("enemyPrefabs", new List<GameObject> { enemy })
-            .Set("spawnInterval", 3f).Set("spawnPoints", new[]
-            {
-                Make("SpawnPoint", start, new Vector3(6, 1, 6)).transform,
-                Make("SpawnPoint", start, new Vector3(-6, 1, -6)).transform,
-            });
+            .Set("spawnInterval", 3f).Set("spawnPoints", new[] { Make("SpawnPoint", start, new Vector3(6, 1, 6)).transform });
         fight.GetComponent<PortalController>().Set("unitToKill", Unit(Make("Guard", fight, new Vector3(0, 1, 4), Enemy), 20, 5));
         boss.GetComponent<PortalController>().Set("unitToKill", Unit(Make("Boss", boss, new Vector3(0, 1, 4), Enemy), 40, 20));
         foreach (var room in new[] { fight, safe, boss }) room.SetActive(false);

@@ -185,7 +185,6 @@ public class Rigidbody : Component
         else _force += force;
     }
 
-    // Unit mass; damping as the physics engine applies it.
     internal void Step(float dt)
     {
         if (!isKinematic)

@@ -84,7 +84,7 @@ public class GameTests
     public void SpawnerSendsWavesUntilTheCaptiveIsFreedThenItFollows()
     {
         Assert.Contains("enemies 1 | room Start | portal closed | followers 0", Play("150"));
-        Assert.Contains(Enemy.transform.position, new[] { new Vector3(6, 1, 6), new Vector3(-6, 1, -6) });
+        Assert.Equal(new Vector3(6, 1, 6), Enemy.transform.position);
         Assert.Contains("enemies 1 | room Start | portal open | followers 1", Play("40 Horizontal=-1 Vertical=1", "40 Horizontal=1", "150"));
         Assert.True(Distance(Find<FollowerCapybara>(), Player.transform.position) < 2.1f);
     }
