@@ -103,13 +103,14 @@ public static class Game
             TMP_Text text => $" {b.gameObject.name}={text.text}",
             _ => "",
         });
-        int enemies = Object.FindObjectsByType<Damagable>(FindObjectsSortMode.None).Count(d => d.gameObject.layer == Enemy);
+        var enemies = Object.FindObjectsByType<Damagable>(FindObjectsSortMode.None).Where(d => d.gameObject.layer == Enemy)
+            .Select(d => d.transform.position).OrderBy(p => (p - player.transform.position).magnitude).ToArray();
         return screen + $" | pause {Shown(PausePanel)} | death {Shown(DeathPanel)}"
             + $" | {player.name} {player.transform.position} {player.GetComponent<PlayerMovement>().MyState} hp {player.GetComponent<Damagable>().Health}"
             + $" | anim {Join(new[] { "grounded", "walking", "dashing" }.Where(animator.GetBool))}"
             + $" | fx {Join(player.GetComponentsInChildren<ParticleSystem>().Where(p => p.isPlaying).Select(p => p.gameObject.name))}"
             + $" | hud{string.Concat(hud)}"
-            + $" | enemies {enemies} | room {EnteredRoom} | portal {(Object.FindAnyObjectByType<PortalTrigger>() == null ? "closed" : "open")}"
+            + $" | enemies {enemies.Length}{string.Concat(enemies.Take(1).Select(p => $" {p}"))} | room {EnteredRoom} | portal {(Object.FindAnyObjectByType<PortalTrigger>() == null ? "closed" : "open")}"
             + $" | followers {Object.FindAnyObjectByType<SquadManager>().Followers.Count} | obstacle {ObstacleMaterial.GetColor("_Base_Color").a:F2}";
     }
 

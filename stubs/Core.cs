@@ -244,7 +244,7 @@ public static class Engine
         }
         Time.deltaTime = frameDelta;
         ForEach(b => b.enabled && b.started, b => b.Send("Update"));
-        ForEach(b => b is MonoBehaviour, b => ((MonoBehaviour)b).Resume());
+        ForEach(b => true, b => (b as MonoBehaviour)?.Resume());
         foreach (var d in destroyQueue.Where(d => d.at <= Time.time).ToArray())
         {
             destroyQueue.Remove(d);
@@ -268,20 +268,23 @@ public static class Engine
             b.awoken = true;
             b.Send("Awake");
         }
-        if (b.enabled && !b.destroyed) b.Send("OnEnable");
+        if (b.enabled) b.Send("OnEnable");
     }
 
     internal static void Activate(GameObject go, bool on)
     {
         if (_loading) return;
         foreach (var c in go.components.ToArray())
-        {
             if (on) Wake(c);
-            else if (c is Behaviour b && b.awoken && b.enabled) b.Send("OnDisable");
-            if (!on && c is MonoBehaviour m) m.StopAllCoroutines();
-        }
+            else Disable(c);
         foreach (var t in go.transform.children.ToArray())
             if (t.gameObject.activeSelf) Activate(t.gameObject, on);
+    }
+
+    private static void Disable(Component c)
+    {
+        if (c is Behaviour b && b.awoken && b.enabled) b.Send("OnDisable");
+        if (c is MonoBehaviour m) m.StopAllCoroutines();
     }
 
     private static void Kill(Object o)
@@ -297,8 +300,7 @@ public static class Engine
         }
         else if (o is Component c)
         {
-            if (c is Behaviour b && b.awoken && b.enabled && c.gameObject.activeInHierarchy) b.Send("OnDisable");
-            if (c is MonoBehaviour m) m.StopAllCoroutines();
+            if (c.gameObject.activeInHierarchy) Disable(c);
             c.gameObject.components.Remove(c);
         }
         o.destroyed = true;

@@ -83,9 +83,9 @@ public class GameTests
     [Fact]
     public void SpawnerSendsWavesUntilTheCaptiveIsFreedThenItFollows()
     {
-        Assert.Contains("enemies 1 | room Start | portal closed | followers 0", Play("150"));
+        Assert.Contains("enemies 1 (6.00, 1.00, 6.00) | room Start | portal closed | followers 0", Play("150"));
         Assert.Equal(new Vector3(6, 1, 6), Enemy.transform.position);
-        Assert.Contains("enemies 1 | room Start | portal open | followers 1", Play("40 Horizontal=-1 Vertical=1", "40 Horizontal=1", "150"));
+        Assert.Contains("enemies 1 (6.00, 1.00, 6.00) | room Start | portal open | followers 1", Play("40 Horizontal=-1 Vertical=1", "40 Horizontal=1", "150"));
         Assert.True(Distance(Find<FollowerCapybara>(), Player.transform.position) < 2.1f);
     }
 
