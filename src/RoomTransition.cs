@@ -61,7 +61,7 @@ public class RoomTransition : MonoBehaviour
     public IEnumerator NextRoomTransition()
     {
         // Movement is frozen and the body made kinematic during the fade. NextRoom re-enables both
-        // only when the new room has a RoomManager.
+        // unless the new room has no RoomManager.
         transitionAnim.SetTrigger("fadeIn");
 
         playerMovement.enabled = false;
@@ -93,6 +93,8 @@ public class RoomTransition : MonoBehaviour
         if (nextRoom == null)
         {
             Debug.LogError($"Нет доступных комнат типа {nextType}!");
+            playerRb.isKinematic = false;
+            playerMovement.enabled = true;
             return;
         }
 

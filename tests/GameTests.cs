@@ -111,10 +111,11 @@ public class GameTests
         var log = new StringWriter();
         Console.SetError(log);
         var transition = Find<RoomTransition>().Set("roomQueue", new List<RoomTransition.RoomType> { 0, (RoomTransition.RoomType)1, (RoomTransition.RoomType)1 });
-        transition.NextRoom();
-        transition.NextRoom();
+        NextRoom();
+        transition.StartCoroutine(transition.NextRoomTransition());
+        Assert.Contains("(100.00, 1.00, 0.00) Idle", Play("30"));
         Assert.Contains("Fight", log.ToString());
-        Assert.Contains("(100.00, 1.00, 0.00) Idle", Play("1"));
+        Assert.Contains("Walk", Play("5 Vertical=1"));
     }
 
     [Theory]
