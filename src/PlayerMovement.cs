@@ -188,13 +188,11 @@ public class PlayerMovement : MonoBehaviour
         float diff = Mathf.Abs(desiredMoveSpeed - moveSpeed);
         float startValue = moveSpeed;
 
-        float boostFactor = speedChangeFactor;
-
         while (time < diff)
         {
             moveSpeed = Mathf.Lerp(startValue, desiredMoveSpeed, time / diff);
 
-            time += Time.deltaTime * boostFactor;
+            time += Time.deltaTime * speedChangeFactor;
 
             yield return null;
         }
